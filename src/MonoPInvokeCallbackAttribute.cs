@@ -1,0 +1,9 @@
+using System;
+
+/// <summary>
+/// Marks static methods that native code calls back into; the type argument is not stored.
+/// </summary>
+public sealed class MonoPInvokeCallbackAttribute : Attribute {
+    public MonoPInvokeCallbackAttribute(Type type) {
+    }
+}

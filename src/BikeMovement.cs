@@ -691,7 +691,7 @@ public class BikeMovement : MonoBehaviour
             mPlayerCtrl.mBikeDisplay.setDustEffect(false, true);
         }
 
-        if(mRightWheelCtrl.getIsOnGround() && mLeftWheelCtrl.isRunning())
+        if(mRightWheelCtrl.getIsOnGround() && mRightWheelCtrl.isRunning())
         {
             mPlayerCtrl.mBikeDisplay.setDustEffect(true, false);
         }

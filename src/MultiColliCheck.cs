@@ -2,19 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public interface MultiColliStayCheckDelegate
-{
-    void onStartColli(GameObject obj);
-    void onEndColli(GameObject obj);
-}
-
-public class ColliInfo /* 碰撞信息 */
-{
-    public int objId; /* 游戏物体ID */
-    public GameObject tmpObj; /* 游戏物体 */
-    public int stayCounter; /* 碰撞持续的帧数计数 */
-}
-
 /// <summary>
 /// Reports wheel contacts through the delegate. Each trigger-stay refreshes a countdown, and a
 /// contact ends after three Update frames with no stay call. Setup must run before the first

@@ -11,6 +11,7 @@ public enum SoundType {
     bikeBrake,
     bikeThrustBegin,
     startGame,
+    none,
 
 }
 

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.Serialization;
 
 public class SignUpRewardView : MonoBehaviour
 {

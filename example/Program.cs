@@ -92,7 +92,7 @@ public static class Program
         return true;
     }
 
-    private static void Contact(GameObject to, GameObject from, string kind)
+    public static void Contact(GameObject to, GameObject from, string kind)
     {
         var own = to.GetComponent<Collider2D>();
         var other = from.GetComponent<Collider2D>();

@@ -14,37 +14,41 @@ public class RaceTests
         var hint20 = Art("20s");
         var hint10 = Art("10s");
         Assert.Equal(GameStatus.ready, Gm.curGameStatus);
-        Assert.Equal("READY", Text("HintText"));
-        Assert.True(Visible("RaceStartAnim"));
-        Assert.Equal("60'00", Text("TimeText"));
+        Assert.Equal("READY", Play.Text("HintText"));
+        Assert.True(Play.Shown("RaceStartAnim"));
+        Assert.Equal("60'00", Play.Text("TimeText"));
         Assert.Equal(4, Riders().Count);
 
         GameWorld.Wait(3.1f);
         Assert.Equal(GameStatus.playing, Gm.curGameStatus);
-        Assert.False(Visible("HintText"));
+        Assert.False(Play.Shown("HintText"));
         Assert.InRange(Seconds, 59.8f, 60f);
         Land();
         MoveTo(100f);
-        Assert.Equal("100m", Text("Canvas/ScoreText"));
-        int bonus = int.Parse(Text("Canvas/GoldText"));
+        Assert.Equal("100m", Play.Text("Canvas/ScoreText"));
+        var road = EngineHost.ActiveObjects().Where(go => go.name == "RoadSeg").Select(go => go.transform.position.x).ToList();
+        Assert.InRange(road.Min(), 40f, 52.6f);
+        Assert.True(road.Max() >= 237.4f);
+        Assert.InRange(Gm.mMapManager.getNextObs(100f).startX, 100f, 160f);
+        int bonus = int.Parse(Play.Text("Canvas/GoldText"));
 
         Assert.True(WaitUntil(() => Seconds < 19.9f));
         Assert.Same(hint20, GameWorld.Get<Image>("TimeHint").overrideSprite);
         Assert.True(WaitUntil(() => Seconds < 9.9f));
         Assert.Same(hint10, GameWorld.Get<Image>("TimeHint").overrideSprite);
         Assert.True(WaitUntil(() => Gm.curGameStatus == GameStatus.finished));
-        Assert.True(Visible("ReviveView"));
-        Assert.False(Visible("ResultView"));
+        Assert.True(Play.Shown("ReviveView"));
+        Assert.False(Play.Shown("ResultView"));
 
         GameWorld.Wait(5.1f);
-        Assert.False(Visible("ReviveView"));
-        Assert.True(WaitUntil(() => Visible("ResultView"), 5f));
+        Assert.False(Play.Shown("ReviveView"));
+        Assert.True(WaitUntil(() => Play.Shown("ResultView"), 5f));
         int gold = bonus + 10;
-        Assert.Equal("100M", Text("ResultView/DistText"));
-        Assert.Equal(gold.ToString(), Text("ResultView/GoldText"));
-        Assert.Equal((100 + 5 * gold).ToString(), Text("ResultView/ScoreText"));
-        Assert.True(Visible("NewRecordHint"));
-        Assert.False(Visible("PauseBtn"));
+        Assert.Equal("100M", Play.Text("ResultView/DistText"));
+        Assert.Equal(gold.ToString(), Play.Text("ResultView/GoldText"));
+        Assert.Equal((100 + 5 * gold).ToString(), Play.Text("ResultView/ScoreText"));
+        Assert.True(Play.Shown("NewRecordHint"));
+        Assert.False(Play.Shown("PauseBtn"));
 
         GameWorld.Launch(prefs);
         Assert.Equal(gold, GameWorld.Save.goldAmount);
@@ -56,7 +60,7 @@ public class RaceTests
     {
         RaceWorld.Start("SandStormBtn", wait: 0f);
         Assert.Equal(-30f, Storm);
-        Assert.False(Visible("TimePanel"));
+        Assert.False(Play.Shown("TimePanel"));
         GameWorld.Wait(3f);
         Assert.Equal(GameStatus.playing, Gm.curGameStatus);
         Land();
@@ -68,8 +72,8 @@ public class RaceTests
         Assert.True(Storm - x1 > x1 - x0);
 
         MoveTo(60f);
-        Assert.False(Visible("StormIcon"));
-        Assert.True(WaitUntil(() => Visible("StormIcon")));
+        Assert.False(Play.Shown("StormIcon"));
+        Assert.True(WaitUntil(() => Play.Shown("StormIcon")));
         Assert.InRange(Gap, 39f, 40f);
         Assert.InRange(IconScale, 0.5f, 0.55f);
         var rest = GameWorld.Get<RectTransform>("StormIcon").anchoredPosition;
@@ -80,13 +84,13 @@ public class RaceTests
         Assert.True(WaitUntil(() => Gm.curGameStatus != GameStatus.playing));
         Assert.InRange(Gap, 4.7f, 5f);
         Assert.Equal(GameStatus.ending, Gm.curGameStatus);
-        Assert.True(WaitUntil(() => Visible("ReviveView")));
+        Assert.True(WaitUntil(() => Play.Shown("ReviveView")));
         Assert.True(Gap <= 0f);
         Assert.True(GameWorld.Click("SkipBtn"));
-        Assert.True(WaitUntil(() => Visible("ResultView"), 5f));
-        Assert.True(Visible("SandStormTitle"));
-        Assert.False(Visible("TimeModeTitle"));
-        Assert.Equal("60M", Text("ResultView/DistText"));
+        Assert.True(WaitUntil(() => Play.Shown("ResultView"), 5f));
+        Assert.True(Play.Shown("SandStormTitle"));
+        Assert.False(Play.Shown("TimeModeTitle"));
+        Assert.Equal("60M", Play.Text("ResultView/DistText"));
     }
 
     [Fact]
@@ -94,29 +98,29 @@ public class RaceTests
     {
         string prefs = RaceWorld.Start(tutorial: true);
         Assert.Single(Riders());
-        Assert.True(Visible("TutorialRamp"));
+        Assert.True(Play.Shown("TutorialRamp"));
         Assert.Equal(0f, Time.timeScale);
-        Assert.True(Visible("HandImg"));
+        Assert.True(Play.Shown("HandImg"));
         Press("JoyStick", 0.5f);
         Assert.Equal(1f, Time.timeScale);
-        Assert.False(Visible("HandImg"));
+        Assert.False(Play.Shown("HandImg"));
 
-        Assert.True(WaitUntil(() => Visible("UpArrow"), 4f));
+        Assert.True(WaitUntil(() => Play.Shown("UpArrow"), 4f));
         Assert.Equal(0f, Time.timeScale);
         Slide(100f);
-        Assert.False(Visible("UpArrow"));
-        Assert.True(WaitUntil(() => Visible("DownArrow"), 2f));
+        Assert.False(Play.Shown("UpArrow"));
+        Assert.True(WaitUntil(() => Play.Shown("DownArrow"), 2f));
         Assert.Equal(0f, Time.timeScale);
         Slide(-100f);
-        Assert.False(Visible("DownArrow"));
+        Assert.False(Play.Shown("DownArrow"));
         Assert.Equal(1f, Time.timeScale);
 
         Lift(14f);
-        Assert.True(Visible("TurnHint"));
+        Assert.True(Play.Shown("TurnHint"));
         Assert.Equal(0f, Time.timeScale);
         Press("RightBtn", 0.1f);
-        Assert.False(Visible("TurnHint"));
-        Assert.True(WaitUntil(() => Visible("TurnHint"), 2f));
+        Assert.False(Play.Shown("TurnHint"));
+        Assert.True(WaitUntil(() => Play.Shown("TurnHint"), 2f));
         Press("LeftBtn", 0.1f);
         Assert.False(GameWorld.Save.allTutorFinished);
         GameWorld.Wait(1.1f);
@@ -128,9 +132,44 @@ public class RaceTests
         GameWorld.Click("NormalBtn");
         GameWorld.Wait(3.5f);
         Assert.Equal(4, Riders().Count);
-        Assert.False(Visible("TutorialRamp"));
+        Assert.False(Play.Shown("TutorialRamp"));
         Assert.Equal(1f, Time.timeScale);
-        Assert.False(Visible("HandImg"));
+        Assert.False(Play.Shown("HandImg"));
+    }
+
+    [Fact]
+    public void TutorialStepsComeInOrderAndAcceptOnlyTheShownMove()
+    {
+        RaceWorld.Start(tutorial: true);
+        Press("RightBtn", 0.2f);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(Play.Shown("HandImg"));
+        Press("JoyStick", 0.1f);
+        Assert.Equal(1f, Time.timeScale);
+        Lift(14f);
+        Assert.False(Play.Shown("TurnHint"));
+        Assert.Equal(1f, Time.timeScale);
+
+        Assert.True(WaitUntil(() => Play.Shown("UpArrow"), 4f));
+        Slide(-100f);
+        Press("RightBtn", 0.2f);
+        Assert.True(Play.Shown("UpArrow"));
+        Assert.Equal(0f, Time.timeScale);
+        Slide(100f);
+        Assert.True(WaitUntil(() => Play.Shown("DownArrow"), 2f));
+        Slide(100f);
+        Assert.True(Play.Shown("DownArrow"));
+        Slide(-100f);
+
+        Assert.True(Play.Shown("TurnHint"));
+        Assert.Equal(1f, GameWorld.Get<RectTransform>("TurnHint").localScale.y);
+        Press("LeftBtn", 0.2f);
+        Assert.True(Play.Shown("TurnHint"));
+        Assert.Equal(0f, Time.timeScale);
+        Press("RightBtn", 0.1f);
+        Assert.True(WaitUntil(() => Play.Shown("TurnHint"), 2f));
+        Assert.Equal(-1f, GameWorld.Get<RectTransform>("TurnHint").localScale.y);
+        Assert.False(GameWorld.Save.allTutorFinished);
     }
 
     [Fact]
@@ -138,21 +177,21 @@ public class RaceTests
     {
         RaceWorld.Start();
         Assert.True(GameWorld.Click("PauseBtn"));
-        Assert.True(Visible("PauseView"));
+        Assert.True(Play.Shown("PauseView"));
         Assert.Equal(0f, Time.timeScale);
         Assert.True(AudioListener.pause);
-        string frozen = Text("TimeText");
+        string frozen = Play.Text("TimeText");
         GameWorld.Wait(1f);
-        Assert.Equal(frozen, Text("TimeText"));
+        Assert.Equal(frozen, Play.Text("TimeText"));
         Assert.True(GameWorld.Click("PauseView/ContinueBtn"));
-        Assert.False(Visible("PauseView"));
+        Assert.False(Play.Shown("PauseView"));
         Assert.False(AudioListener.pause);
         GameWorld.Wait(1f);
-        Assert.NotEqual(frozen, Text("TimeText"));
+        Assert.NotEqual(frozen, Play.Text("TimeText"));
 
         var first = Gm;
         GameWorld.Click("PauseBtn");
-        string log = Logged(() => GameWorld.Click("PauseView/RestartBtn"));
+        string log = Play.Logged(() => GameWorld.Click("PauseView/RestartBtn"));
         Assert.DoesNotContain("ad: show", log);
         Assert.NotSame(first, Gm);
         Assert.Equal("GameScene", EngineHost.ActiveSceneName);
@@ -162,7 +201,7 @@ public class RaceTests
 
         GameWorld.Wait(3.5f);
         GameWorld.Click("PauseBtn");
-        log = Logged(() => GameWorld.Click("PauseView/BackBtn"));
+        log = Play.Logged(() => GameWorld.Click("PauseView/BackBtn"));
         Assert.DoesNotContain("ad: show", log);
         Assert.Equal("MainScene", EngineHost.ActiveSceneName);
         Assert.Equal(1f, Time.timeScale);
@@ -171,11 +210,317 @@ public class RaceTests
         GameWorld.Click("NormalBtn");
         GameWorld.Wait(3.5f);
         GameWorld.Click("PauseBtn");
-        log = Logged(() => GameWorld.Click("PauseView/RestartBtn"));
+        log = Play.Logged(() => GameWorld.Click("PauseView/RestartBtn"));
         Assert.Contains("ad: show interstitial", log);
         Assert.Equal(GameStatus.ready, Gm.curGameStatus);
         Assert.Equal(0, EndAds.curAdvShowCounter);
         Assert.Equal(1, EndAds.curAdvTypeIndex);
+    }
+
+    [Fact]
+    public void ReviveAfterRewardedAdAddsTwentySecondsOnceAndResetsTheGameEndAds()
+    {
+        RaceWorld.Start();
+        EndAds.curAdvShowCounter = 2;
+        Assert.True(WaitUntil(() => Play.Shown("ReviveView")));
+        Assert.Equal(GameStatus.finished, Gm.curGameStatus);
+        Assert.Equal(0f, Time.timeScale);
+        string log = Play.Logged(() => GameWorld.Click("AdBtn"));
+        Assert.Contains("ad: show rewarded", log);
+        Assert.False(Play.Shown("ReviveView"));
+        Assert.Equal(GameStatus.playing, Gm.curGameStatus);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.InRange(Seconds, 19.9f, 20f);
+        Assert.Equal(0, EndAds.curAdvShowCounter);
+
+        GameWorld.Wait(19f);
+        Assert.Equal(GameStatus.playing, Gm.curGameStatus);
+        Assert.True(WaitUntil(() => Play.Shown("ResultView")));
+        Assert.False(Play.Shown("ReviveView"));
+        log = Play.Logged(() => GameWorld.Click("ResultView/BackBtn"));
+        Assert.DoesNotContain("ad: show", log);
+        Assert.Equal("MainScene", EngineHost.ActiveSceneName);
+        Assert.Equal(1, EndAds.curAdvShowCounter);
+    }
+
+    [Fact]
+    public void LanesChangeOnlyOnTheGroundGlideAndStopAtOneAndFour()
+    {
+        RaceWorld.Start();
+        Slide(100f);
+        Assert.Equal(1, Track);
+        Land();
+        Slide(-100f);
+        Assert.Equal(1, Track);
+
+        var stick = GameWorld.Find("JoyStick");
+        Vector2 c = stick.transform.position;
+        EngineHost.PointerDown(stick, c);
+        EngineHost.Drag(stick, c + new Vector2(0f, 100f));
+        GameWorld.Wait(0.05f);
+        Assert.Equal(2, Track);
+        Assert.InRange(Me.mBikeMovement.mTrackMove.curDeltaPos.y, 0.01f, 0.49f);
+        GameWorld.Wait(0.3f);
+        Assert.Equal(0.5f, Me.mBikeMovement.mTrackMove.curDeltaPos.y, 3);
+        Assert.Equal(2, Track);
+        Assert.True(Me.mBikeMovement.leftWheel.useMotor);
+        EngineHost.PointerUp(stick, c);
+        GameWorld.Wait(0.05f);
+        Assert.False(Me.mBikeMovement.leftWheel.useMotor);
+        Assert.Equal(2, Me.mRoleCtrl.mTrackMove.getCurTrack());
+
+        Slide(100f);
+        Slide(100f);
+        Assert.Equal(4, Track);
+        Slide(100f);
+        Assert.Equal(4, Track);
+        Assert.Equal(4, Me.mRoleCtrl.mTrackMove.getCurTrack());
+        TakeOff();
+        Slide(-100f);
+        Assert.Equal(4, Track);
+    }
+
+    [Fact]
+    public void KeyboardDrivesThrottleLanesAndNitroThroughTheInputManager()
+    {
+        RaceWorld.Start();
+        Land();
+        Assert.True(GameWorld.Click("KeyboardBtn"));
+        var wheel = Me.mBikeMovement.leftWheel;
+        EngineHost.SetAxis("Fire1", 1f);
+        GameWorld.Wait(0.1f);
+        Assert.True(wheel.useMotor);
+        Assert.True(wheel.motor.motorSpeed < 0f);
+        EngineHost.SetAxis("Fire1", 0f);
+        GameWorld.Wait(0.1f);
+        Assert.False(wheel.useMotor);
+
+        EngineHost.SetAxis("Vertical", 1f);
+        GameWorld.Wait(0.5f);
+        Assert.Equal(2, Track);
+        EngineHost.SetAxis("Vertical", 0f);
+        GameWorld.Wait(0.1f);
+        EngineHost.SetAxis("Vertical", 1f);
+        GameWorld.Wait(0.5f);
+        Assert.Equal(3, Track);
+
+        float nitro = Nitro;
+        Assert.True(nitro > 0.2f);
+        Assert.False(Play.Shown("accEffect"));
+        EngineHost.SetAxis("Jump", 1f);
+        GameWorld.Wait(0.1f);
+        EngineHost.SetAxis("Jump", 0f);
+        Assert.True(Play.Shown("accEffect"));
+        GameWorld.Wait(1f);
+        Assert.True(Nitro < nitro - 0.1f);
+    }
+
+    [Fact]
+    public void RidersOfTheGameDodgeARiderAheadOnTheirLaneUpElseDown()
+    {
+        RaceWorld.Start();
+        Land();
+        var others = Riders().Where(r => !r.isMainRole).OrderBy(r => r.mBikeMovement.getCurTrack()).ToList();
+        Assert.Equal(new[] { 2, 3, 4 }, others.Select(r => r.mBikeMovement.getCurTrack()));
+        foreach (var r in others)
+        {
+            Contact(r.mBikeMovement.mLeftWheelRigidBody.gameObject, Road, "collide");
+        }
+        var low = others[0].mRoleCtrl.GetComponentInChildren<DetectArea>().gameObject;
+        var top = others[2].mRoleCtrl.GetComponentInChildren<DetectArea>().gameObject;
+
+        Contact(low, ShownWheel(true), "trigger");
+        Assert.Equal(2, others[0].mRoleCtrl.mTrackMove.getCurTrack());
+        GoToTrack(2);
+        Contact(low, ShownWheel(true), "trigger");
+        Assert.Equal(3, others[0].mRoleCtrl.mTrackMove.getCurTrack());
+        Assert.Equal(3, others[0].mBikeMovement.getCurTrack());
+        GoToTrack(4);
+        Contact(top, ShownWheel(true), "trigger");
+        Assert.Equal(3, others[2].mBikeMovement.getCurTrack());
+    }
+
+    [Fact]
+    public void BonusesPayForTurnsFlyOversAirTimeWheelieAndHittingARider()
+    {
+        RaceWorld.Start();
+        Land();
+        GameWorld.Wait(2f);
+        int gold = Gold;
+
+        TakeOff();
+        for (int a = 60; a <= 540; a += 60)
+        {
+            Me.mBikeMovement.mRigidBody.rotation = a;
+            EngineHost.RunFrame();
+        }
+        GameWorld.Wait(0.05f);
+        Land();
+        Assert.Equal("x2", Play.Text("BonusMsg"));
+        Assert.Equal(gold += 6, Gold);
+        Me.mBikeMovement.mRigidBody.rotation = 0f;
+        GameWorld.Wait(2f);
+
+        TakeOff();
+        var first = Gm.mMapManager.getNextObs(0f);
+        MoveTo(first.endX + 0.1f);
+        MoveTo(Gm.mMapManager.getNextObs(first.endX).endX + 0.1f);
+        Land();
+        Assert.Equal("x2", Play.Text("BonusMsg"));
+        Assert.Equal(gold += 6, Gold);
+        GameWorld.Wait(2f);
+
+        TakeOff();
+        GameWorld.Wait(2.1f);
+        Land();
+        Assert.StartsWith("2'", Play.Text("BonusMsg"));
+        Assert.Equal(gold += 4, Gold);
+        GameWorld.Wait(2f);
+
+        Contact(Wheel(false), Road, "part");
+        for (int i = 0; i < 75; i++)
+        {
+            MoveTo(Me.mRoleCtrl.transform.position.x + 0.1f, 0f);
+            EngineHost.RunFrame();
+        }
+        Land();
+        Assert.StartsWith("1'", Play.Text("BonusMsg"));
+        Assert.Equal(gold += 2, Gold);
+        GameWorld.Wait(2f);
+
+        var other = Riders().First(r => !r.isMainRole);
+        GoToTrack(other.mBikeMovement.getCurTrack());
+        Contact(ShownWheel(false), other.mBikeDisplay.mLeftWheelSR.gameObject, "trigger");
+        Assert.False(other.mBikeMovement.hasDriver);
+        Assert.True(Me.mBikeMovement.hasDriver);
+        Assert.Equal(0.4f, Time.timeScale);
+        GameWorld.Wait(0.1f);
+        Assert.Equal(gold + 3, Gold);
+        Assert.Equal("x1", Play.Text("BonusMsg"));
+    }
+
+    [Fact]
+    public void RecordTieShowsTheHintButKeepsTheRecordAndALowerScoreHidesIt()
+    {
+        string prefs = RaceWorld.Start();
+        Land();
+        MoveTo(100f);
+        int score = 100 + 5 * (Gold + 10);
+        GameWorld.Data.setScoreRecord(score + 0.25f, GameMode.normal);
+        Finish();
+        Assert.Equal(score.ToString(), Play.Text("ResultView/ScoreText"));
+        Assert.True(Play.Shown("NewRecordHint"));
+        Assert.Equal(score.ToString(), Play.Text("RecordText"));
+        Assert.Equal(score + 0.25f, GameWorld.Data.getScoreRecord(GameMode.normal));
+
+        Assert.True(GameWorld.Click("ResultView/RestartBtn"));
+        GameWorld.Wait(3.5f);
+        Land();
+        Finish();
+        Assert.True(int.Parse(Play.Text("ResultView/ScoreText")) < score);
+        Assert.False(Play.Shown("NewRecordHint"));
+        Assert.False(Play.Shown("NewRecordHint2"));
+        Assert.Equal(score.ToString(), Play.Text("RecordText"));
+        GameWorld.Launch(prefs);
+        Assert.Equal(score + 0.25f, GameWorld.Data.getScoreRecord(GameMode.normal));
+    }
+
+    [Fact]
+    public void SandStormReviveSetsTheRiderFiftyAheadAndSlowsTheStormToThreeTenths()
+    {
+        RaceWorld.Start("SandStormBtn");
+        Land();
+        for (int i = 0; i < 24; i++)
+        {
+            MoveTo(Storm + 100f);
+            GameWorld.Wait(3.95f);
+        }
+        float before = Storm;
+        GameWorld.Wait(1f);
+        float speed = Storm - before;
+        Assert.InRange(speed, 16.7f, 18f);
+        Assert.True(WaitUntil(() => Play.Shown("ReviveView")));
+        GameWorld.Click("AdBtn");
+        Assert.Equal(GameStatus.playing, Gm.curGameStatus);
+        Assert.InRange(Gap, 49f, 50.5f);
+        Assert.True(Me.mRoleCtrl.isOnBike);
+        before = Storm;
+        GameWorld.Wait(1f);
+        Assert.InRange(Storm - before, 0.3f * speed, 0.3f * speed + 0.3f);
+        Assert.Equal(1f, Nitro, 2);
+    }
+
+    [Fact]
+    public void CheckStationPaysOnceAndAFallCostsFiveSecondsThenRespawnPaysAStationPassed()
+    {
+        RaceWorld.Start();
+        Land();
+        MoveTo(250f, 0.6f);
+        var line = Gm.mMapManager.checkPointArray[0].gameObject;
+        var body = Me.mBikeMovement.gameObject;
+        float nitro = Nitro;
+        float t = Seconds;
+        Contact(line, body, "trigger");
+        GameWorld.Wait(0.6f);
+        Assert.InRange(Seconds - t, 19.3f, 19.5f);
+        Assert.Equal(nitro + 0.3f, Nitro, 2);
+        t = Seconds;
+        Contact(line, body, "trigger");
+        GameWorld.Wait(0.1f);
+        Assert.InRange(t - Seconds, 0.05f, 0.15f);
+
+        float start = Time.time;
+        t = Seconds;
+        Contact(Me.mRoleCtrl.gameObject, Road, "collide");
+        GameWorld.Wait(0.1f);
+        Assert.False(Me.mRoleCtrl.isOnBike);
+        Assert.Equal("-5s", Play.Text("PropChangeInfoView/Text"));
+        Respawn();
+        Assert.Equal(t - 5f - (Time.time - start), Seconds, 1);
+
+        MoveTo(600f);
+        MoveTo(Gm.mMapManager.checkPointArray[1].transform.position.x + 5f, 1f);
+        start = Time.time;
+        t = Seconds;
+        Contact(Me.mRoleCtrl.gameObject, Road, "collide");
+        Assert.False(Me.mRoleCtrl.isOnBike);
+        Respawn();
+        Assert.Equal(t + 15f - (Time.time - start), Seconds, 1);
+        Assert.False(Gm.mMapManager.checkPointArray[1].isEnabled);
+    }
+
+    [Fact]
+    public void PickupsOnTheRidersLaneAddTimeFillNitroAndAddGold()
+    {
+        RaceWorld.Start();
+        Land();
+        GameWorld.Wait(0.6f);
+
+        var clock = Pickup("TimeClock");
+        GoToTrack(clock.GetComponent<TrackMove>().getCurTrack());
+        float t = Seconds;
+        Take(clock);
+        Assert.InRange(Seconds - t, clock.rewardValue - 0.1f, clock.rewardValue);
+        Assert.Equal("+" + clock.rewardValue, Play.Text("PickUpRewardView/Text"));
+
+        var pack = Pickup("NitroPack");
+        float nitro = Nitro;
+        Take(pack);
+        GameWorld.Wait(0.6f);
+        Assert.Equal(System.Math.Min(1f, nitro + 0.5f), Nitro, 2);
+
+        var coin = Pickup("GoldCoin");
+        GoToTrack(coin.GetComponent<TrackMove>().getCurTrack() % 4 + 1);
+        Contact(coin.gameObject, ShownWheel(true), "trigger");
+        GameWorld.Wait(0.05f);
+        Assert.True(coin != null);
+        int gold = Gold;
+        nitro = Nitro;
+        Take(coin);
+        Assert.Equal(gold + 1, Gold);
+        Assert.Equal("+1", Play.Text("PickUpRewardView/Text"));
+        GameWorld.Wait(0.6f);
+        Assert.Equal(System.Math.Min(1f, nitro + 0.01f), Nitro, 3);
     }
 
     private static float Storm => Gm.sandStormObj.transform.position.x;
@@ -192,6 +537,68 @@ public class RaceTests
     }
 
     private static AdvConfigData EndAds => GameWorld.Save.advDataDict["AdForGameEnd"];
+
+    private static void Swipe(float dy)
+    {
+        var panel = GameWorld.Find("TouchPanel");
+        Vector2 c = panel.transform.position;
+        EngineHost.PointerDown(panel, c);
+        EngineHost.Drag(panel, c + new Vector2(0f, dy));
+        EngineHost.PointerUp(panel, c + new Vector2(0f, dy));
+        GameWorld.Wait(0.3f);
+    }
+
+    private static void Finish()
+    {
+        Assert.True(WaitUntil(() => Play.Shown("ReviveView")));
+        Assert.True(GameWorld.Click("SkipBtn"));
+        Assert.True(WaitUntil(() => Play.Shown("ResultView"), 5f));
+    }
+
+    // The fallen rider comes to rest on the road; the game puts it back on its bike.
+    private static void Respawn()
+    {
+        GameWorld.Wait(0.4f);
+        Contact(Me.mRoleCtrl.gameObject, Road, "collide");
+        Assert.True(WaitUntil(() => Me.mRoleCtrl.isOnBike, 3f));
+        Assert.True(Me.mBikeMovement.hasDriver);
+        GameWorld.Wait(0.05f);
+    }
+
+    // The first pickup of that kind the map laid ahead, riding on until there is one.
+    private static PickUpOnCollide Pickup(string kind)
+    {
+        for (int i = 0; i < 50; i++)
+        {
+            float x = Me.mRoleCtrl.transform.position.x;
+            var found = EngineHost.ActiveObjects().Select(go => go.GetComponent<PickUpOnCollide>())
+                .FirstOrDefault(p => p != null && p.name.StartsWith(kind) && p.transform.position.x > x - 40f);
+            if (found != null)
+            {
+                return found;
+            }
+            MoveTo(x + 40f);
+        }
+        throw new Xunit.Sdk.XunitException("no " + kind + " laid");
+    }
+
+    private static void GoToTrack(int track)
+    {
+        while (Track != track)
+        {
+            Slide(track > Track ? 100f : -100f);
+        }
+    }
+
+    private static void Take(PickUpOnCollide item)
+    {
+        GoToTrack(item.GetComponent<TrackMove>().getCurTrack());
+        Contact(item.gameObject, ShownWheel(true), "trigger");
+        GameWorld.Wait(0.05f);
+        Assert.True(item == null);
+    }
+
+    private static int Gold => int.Parse(Play.Text("Canvas/GoldText"));
 
     private static Sprite Art(string name)
     {

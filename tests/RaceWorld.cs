@@ -1,7 +1,7 @@
 // Race helpers: start a race from the main menu, play the physics engine's contacts and read what the race shows.
-using System.Reflection;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 
 public static class RaceWorld
 {
@@ -28,7 +28,7 @@ public static class RaceWorld
         return (left ? Me.mBikeMovement.mLeftWheelRigidBody : Me.mBikeMovement.mRightWheelRigidBody).gameObject;
     }
 
-    public static GameObject Shown(bool left)
+    public static GameObject ShownWheel(bool left)
     {
         return (left ? Me.mBikeDisplay.mLeftWheelSR : Me.mBikeDisplay.mRightWheelSR).gameObject;
     }
@@ -49,27 +49,11 @@ public static class RaceWorld
         GameWorld.Wait(0.05f);
     }
 
-    // As the host's contact command: each party gets the begin (and stay) message, or the part message.
+    // The physics engine's part, as the host's contact command plays it: trigger, collide or part.
     public static void Contact(GameObject a, GameObject b, string kind)
     {
-        Send(a, b, kind);
-        Send(b, a, kind);
-    }
-
-    static void Send(GameObject to, GameObject from, string kind)
-    {
-        var own = to.GetComponent<Collider2D>();
-        var other = from.GetComponent<Collider2D>();
-        bool trigger = kind == "trigger" || kind == "part" && (own != null && own.isTrigger || other != null && other.isTrigger);
-        object arg = trigger ? other : new Collision2D(other, own);
-        string prefix = trigger ? "OnTrigger" : "OnCollision";
-        if (kind == "part")
-        {
-            to.SendMessage(prefix + "Exit2D", arg);
-            return;
-        }
-        to.SendMessage(prefix + "Enter2D", arg);
-        to.SendMessage(prefix + "Stay2D", arg);
+        Program.Contact(a, b, kind);
+        Program.Contact(b, a, kind);
     }
 
     public static void Press(string button, float seconds)
@@ -93,11 +77,6 @@ public static class RaceWorld
         GameWorld.Wait(0.3f);
     }
 
-    public static bool Visible(string name)
-    {
-        return EngineHost.Find(name) != null;
-    }
-
     public static bool WaitUntil(System.Func<bool> done, float most = 120f)
     {
         for (float t = 0f; t < most; t += 1f / 60f)
@@ -111,61 +90,26 @@ public static class RaceWorld
         return done();
     }
 
-    public static System.Collections.Generic.List<PlayerControl> Riders()
+    public static List<PlayerControl> Riders()
     {
-        var list = new System.Collections.Generic.List<PlayerControl>();
-        foreach (var go in EngineHost.ActiveObjects())
-        {
-            var rider = go.GetComponent<PlayerControl>();
-            if (rider != null)
-            {
-                list.Add(rider);
-            }
-        }
-        return list;
+        return EngineHost.ActiveObjects().Select(go => go.GetComponent<PlayerControl>()).Where(r => r != null).ToList();
     }
 
     // What the nitro gauge shows, 0 to 1.
     public static float Nitro => GameWorld.Get<SpriteRenderer>("NitroBar").material.GetFloat("_HeatBar");
 
-    public static string Logged(System.Action act)
-    {
-        var old = System.Console.Out;
-        var log = new System.IO.StringWriter();
-        System.Console.SetOut(log);
-        try
-        {
-            act();
-        }
-        finally
-        {
-            System.Console.SetOut(old);
-        }
-        return log.ToString();
-    }
-
-    public static string Text(string name)
-    {
-        return GameWorld.Get<Text>(name).text;
-    }
-
-    public static float Seconds => float.Parse(Text("TimeText").Replace('\'', '.'), System.Globalization.CultureInfo.InvariantCulture);
+    public static float Seconds => float.Parse(Play.Text("TimeText").Replace('\'', '.'), System.Globalization.CultureInfo.InvariantCulture);
 
     public static int Track => Me.mBikeMovement.getCurTrack();
 
-    public static T Field<T>(object obj, string name)
-    {
-        return (T)obj.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obj);
-    }
-
     // Puts the rider and its bike at x on the road, as the physics engine would carry them.
-    public static void MoveTo(float x)
+    public static void MoveTo(float x, float wait = 0.05f)
     {
         foreach (var t in new[] { Me.mRoleCtrl.transform, Me.mBikeMovement.transform })
         {
             var p = t.position;
             t.position = new Vector3(x, p.y, p.z);
         }
-        GameWorld.Wait(0.05f);
+        GameWorld.Wait(wait);
     }
 }

@@ -48,6 +48,7 @@ public class RaceTests
         Assert.Equal(gold.ToString(), Play.Text("ResultView/GoldText"));
         Assert.Equal((100 + 5 * gold).ToString(), Play.Text("ResultView/ScoreText"));
         Assert.True(Play.Shown("NewRecordHint"));
+        Assert.True(Play.Shown("TimeModeTitle"));
         Assert.False(Play.Shown("PauseBtn"));
 
         GameWorld.Launch(prefs);
@@ -370,11 +371,14 @@ public class RaceTests
         Assert.Equal(gold += 6, Gold);
         GameWorld.Wait(2f);
 
+        var nitrogen = Me.mBikeMovement.mNitrogen;
+        nitrogen.addPercent(-100f * nitrogen.getCurPercent());
         TakeOff();
         GameWorld.Wait(2.1f);
         Land();
         Assert.StartsWith("2'", Play.Text("BonusMsg"));
         Assert.Equal(gold += 4, Gold);
+        Assert.InRange(nitrogen.getCurPercent(), 0.2f, 0.25f);
         GameWorld.Wait(2f);
 
         Contact(Wheel(false), Road, "part");
@@ -397,6 +401,11 @@ public class RaceTests
         GameWorld.Wait(0.1f);
         Assert.Equal(gold + 3, Gold);
         Assert.Equal("x1", Play.Text("BonusMsg"));
+
+        GameWorld.Wait(0.5f);
+        Contact(other.mBikeMovement.mLeftWheelRigidBody.gameObject, Road, "collide");
+        Assert.False(other.mBikeMovement.isNormalState);
+        Assert.Equal((int)BikeStatus.FALL_DOWN, other.mBikeDisplay.mAnimator.GetInteger("bikeStatus"));
     }
 
     [Fact]

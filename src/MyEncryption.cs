@@ -11,8 +11,6 @@ public static class MyEncryption
     {
         Aes tmpAes = Aes.Create();
         tmpAes.Key = Encoding.UTF8.GetBytes(key);
-        tmpAes.Mode = CipherMode.ECB;
-        tmpAes.Padding = PaddingMode.PKCS7;
         return tmpAes;
     }
 

@@ -75,9 +75,12 @@ public class MenuTests
         Assert.Equal(new[] { "AdForUpgrade", "AdForGameEnd" }, save.advDataDict.Keys);
 
         string stored = PlayerPrefs.GetString("PlayerCustomData");
-        Assert.NotEmpty(stored);
-        Assert.DoesNotContain("{", stored);
-        Assert.DoesNotContain("Bike6", stored);
+        using (var aes = System.Security.Cryptography.Aes.Create())
+        {
+            aes.Key = System.Text.Encoding.UTF8.GetBytes("REPLACE_WITH_32_CHAR_AES_KEY____");
+            byte[] plain = aes.DecryptEcb(Convert.FromBase64String(stored), System.Security.Cryptography.PaddingMode.PKCS7);
+            Assert.Equal(save.getJsonString(), System.Text.Encoding.UTF8.GetString(plain));
+        }
 
         Assert.Equal(1, Play.Count(log, "movie: logo.mp4"));
         Assert.Equal("logo.mp4", Handheld.lastMovie);

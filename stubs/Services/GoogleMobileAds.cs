@@ -36,20 +36,14 @@ namespace GoogleMobileAds.Api
     {
     }
 
-    public sealed class RewardedAd
+    // What both kinds of ad share: an ad loads at once and, shown, is watched to its end and must load again.
+    public abstract class FullScreenAd
     {
-        private bool loaded;
+        protected bool loaded;
 
         public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdErrorEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdOpening;
-        public event EventHandler<AdErrorEventArgs> OnAdFailedToShow;
-        public event EventHandler<Reward> OnUserEarnedReward;
         public event EventHandler<EventArgs> OnAdClosed;
-
-        public RewardedAd(string adUnitId)
-        {
-        }
 
         public void LoadAd(AdRequest request)
         {
@@ -62,56 +56,52 @@ namespace GoogleMobileAds.Api
             return loaded;
         }
 
-        public void Show()
+        protected bool Watch(string kind, Action whileOpen)
         {
             if (!loaded)
             {
-                OnAdFailedToShow?.Invoke(this, new AdErrorEventArgs { Message = "ad not loaded" });
-                return;
+                return false;
             }
             loaded = false;
-            Debug.Log("ad: show rewarded");
+            Debug.Log("ad: show " + kind);
             OnAdOpening?.Invoke(this, EventArgs.Empty);
-            OnUserEarnedReward?.Invoke(this, new Reward());
+            whileOpen?.Invoke();
             OnAdClosed?.Invoke(this, EventArgs.Empty);
+            return true;
         }
     }
 
-    public sealed class InterstitialAd
+    public sealed class RewardedAd : FullScreenAd
     {
-        private bool loaded;
+        public event EventHandler<AdErrorEventArgs> OnAdFailedToLoad;
+        public event EventHandler<AdErrorEventArgs> OnAdFailedToShow;
+        public event EventHandler<Reward> OnUserEarnedReward;
 
-        public event EventHandler<EventArgs> OnAdLoaded;
+        public RewardedAd(string adUnitId)
+        {
+        }
+
+        public void Show()
+        {
+            if (!Watch("rewarded", () => OnUserEarnedReward?.Invoke(this, new Reward())))
+            {
+                OnAdFailedToShow?.Invoke(this, new AdErrorEventArgs { Message = "ad not loaded" });
+            }
+        }
+    }
+
+    public sealed class InterstitialAd : FullScreenAd
+    {
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
-        public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
         public InterstitialAd(string adUnitId)
         {
         }
 
-        public void LoadAd(AdRequest request)
-        {
-            loaded = true;
-            OnAdLoaded?.Invoke(this, EventArgs.Empty);
-        }
-
-        public bool IsLoaded()
-        {
-            return loaded;
-        }
-
         public void Show()
         {
-            if (!loaded)
-            {
-                return;
-            }
-            loaded = false;
-            Debug.Log("ad: show interstitial");
-            OnAdOpening?.Invoke(this, EventArgs.Empty);
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
+            Watch("interstitial", null);
         }
 
         public void Destroy()

@@ -630,15 +630,8 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) => Engine.LoadSceneLater(sceneName);
-
-        public static Scene GetActiveScene() => new Scene { name = Engine.activeScene };
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the engine's 2D physics (Rigidbody2D, colliders, joints, Physics2D): bodies hold what scripts set; nothing moves or collides by itself.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -30,7 +29,6 @@ namespace UnityEngine
     {
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }
-        public float mass { get; set; } = 1f;
         public bool isKinematic { get; set; }
         public Vector2 centerOfMass { get; set; }
         public RigidbodyConstraints2D constraints { get; set; }
@@ -75,12 +73,8 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        [NonSerialized] internal readonly HashSet<Collider2D> ignored = new HashSet<Collider2D>();
-
         public bool isTrigger { get; set; }
         public PhysicsMaterial2D sharedMaterial { get; set; }
-
-        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
     }
 
     public class BoxCollider2D : Collider2D
@@ -111,7 +105,6 @@ namespace UnityEngine
         public Collider2D otherCollider { get; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
     public struct JointMotor2D
@@ -174,23 +167,9 @@ namespace UnityEngine
             return default;
         }
 
+        // Nothing collides by itself here, so there is nothing to leave out.
         public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
         {
-            if (ignore)
-            {
-                collider1.ignored.Add(collider2);
-                collider2.ignored.Add(collider1);
-            }
-            else
-            {
-                collider1.ignored.Remove(collider2);
-                collider2.ignored.Remove(collider1);
-            }
-        }
-
-        public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2)
-        {
-            return collider1.ignored.Contains(collider2);
         }
     }
 

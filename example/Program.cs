@@ -86,13 +86,19 @@ public static class Program
                     break;
                 }
                 Contact(obj, other, w[0]);
-                Contact(other, obj, w[0]);
                 break;
         }
         return true;
     }
 
-    public static void Contact(GameObject to, GameObject from, string kind)
+    // The physics engine's part: two bodies begin to overlap (trigger) or touch (collide), or part; both hear of it.
+    public static void Contact(GameObject a, GameObject b, string kind)
+    {
+        Send(a, b, kind);
+        Send(b, a, kind);
+    }
+
+    private static void Send(GameObject to, GameObject from, string kind)
     {
         var own = to.GetComponent<Collider2D>();
         var other = from.GetComponent<Collider2D>();

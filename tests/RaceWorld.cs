@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using static Program;
 
 public static class RaceWorld
 {
@@ -47,13 +48,6 @@ public static class RaceWorld
         Contact(Wheel(true), Road, "part");
         Contact(Wheel(false), Road, "part");
         GameWorld.Wait(0.05f);
-    }
-
-    // The physics engine's part, as the host's contact command plays it: trigger, collide or part.
-    public static void Contact(GameObject a, GameObject b, string kind)
-    {
-        Program.Contact(a, b, kind);
-        Program.Contact(b, a, kind);
     }
 
     public static void Press(string button, float seconds)

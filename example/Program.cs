@@ -140,6 +140,18 @@ public static class Program
             {
                 Console.WriteLine(go.name + " = " + slider.value);
             }
+            var img = go.GetComponent<Image>();
+            if (img != null && img.enabled && btn == null)
+            {
+                var pic = img.overrideSprite;
+                Console.WriteLine("(" + go.name + ")" + (pic != null ? " " + pic.name : "") + (img.fillAmount < 1f ? " fill " + img.fillAmount.ToString("0.##") : ""));
+            }
+            var lane = go.GetComponent<TrackMove>();
+            if (lane != null)
+            {
+                var parent = go.transform.parent;
+                Console.WriteLine("{" + (parent != null ? parent.name + "/" : "") + go.name + " x=" + go.transform.position.x.ToString("0.#") + " lane=" + lane.getCurTrack() + "}");
+            }
         }
     }
 }

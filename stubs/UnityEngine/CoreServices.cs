@@ -84,7 +84,7 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
-            Object asset = Load(path);
+            Object asset = Load(path) ?? Blank(path, systemTypeInstance);
             if (asset is GameObject go && typeof(Component).IsAssignableFrom(systemTypeInstance))
             {
                 return go.GetComponent(systemTypeInstance);
@@ -93,6 +93,19 @@ namespace UnityEngine
         }
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+
+        // Art and sound are not made: a picture or sound that nothing registered is one blank placeholder per file, named after it.
+        static Object Blank(string path, Type type)
+        {
+            string name = path.Substring(path.LastIndexOf('/') + 1);
+            if (name.Length == 0 || !(type == typeof(Sprite) && path.StartsWith("pic/") || type == typeof(AudioClip) && path.StartsWith("sound/")))
+            {
+                return null;
+            }
+            Object blank = type == typeof(Sprite) ? new Sprite(name) : new AudioClip(name);
+            Engine.resources[path] = blank;
+            return blank;
+        }
     }
 
     public static class Input

@@ -405,11 +405,11 @@ public class BikeMovement : MonoBehaviour
 
 
 			if (isOnGround && canBeControlled && hasDriver && 
-				!leftWheelIsSlowed && !rightWheelIsSlowed && moveInput > 0)
+				!leftWheelIsSlowed && !rightWheelIsSlowed && mMoveInputValue > 0)
 			{
 				// The extra base speed builds at 0.1 per second up to 1, which takes 10 s. It only
 				// builds on the ground, with control and a driver, no slowed wheel and a positive
-				// moveInput.
+				// mMoveInputValue.
 				if(curBaseMoveSpeedUpFac < baseMoveMaxSpeedUpFac)
                 {
                     curBaseMoveSpeedUpFac += baseMoveSpeedUpFac * Time.fixedDeltaTime;
@@ -774,7 +774,7 @@ public class BikeMovement : MonoBehaviour
                     if(!recordRotation)
                     {
                         recordRotation = true;
-                        lastRotation = 0;
+                        lastRotation = GameDataManager.Instance.getAngleWithMinAngle(mRigidBody.rotation, 0f);
                     }
                     else
                     {

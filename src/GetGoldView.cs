@@ -82,14 +82,14 @@ public class GetGoldView : MonoBehaviour
         {
             return;
         }
-        // Gold is added only when the callback reports the reward was earned. addGold does not
-        // save, so the new amount is not written here.
+        // Gold is added and saved only when the callback reports the reward was earned.
         GameDataManager.Instance.mMyAdvManager.showRewardAd((bool hasGetReward) =>
         {
             if (hasGetReward)
             {
                 GameDataManager.Instance.mMySoundManager.playSoundEffect("purchaseSuccess", true);
                 GameDataManager.Instance.addGold(GameDataManager.Instance.mMyGameConfig.goldByAdAmount);
+                GameDataManager.Instance.savePlayerCustomData();
             }
         });
     }

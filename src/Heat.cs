@@ -55,7 +55,7 @@ public class Heat : MonoBehaviour {
             if (this.curHeat > 0)
             {
                 this.curHeat -= this.decreaseHeatSpeed * Time.deltaTime;
-                if (this.curHeat < 0)
+                if (this.curHeat <= 0)
                 {
                     this.curHeat = 0;
                     if (isOverHeated)

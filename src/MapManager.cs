@@ -128,6 +128,7 @@ public class MapManager : MonoBehaviour
 		spawnRoadSegIfNeeded();
 		spawnObstacleGroupIfNeeded();
 		removeCompBelongedObjsOutOfViewIfNeeded(ref obstacleArray);
+		checkPointArray.RemoveAll(tmpCheckPoint => tmpCheckPoint == null || checkIfPosXOfOneGameObjectIsOutOfView(tmpCheckPoint.gameObject));
 		removeObjsOutOfViewIfNeeded(ref groundItemsArray);
 		removeObjsOutOfViewIfNeeded(ref roadSegArray);
 	}
@@ -555,8 +556,8 @@ public class MapManager : MonoBehaviour
 	{
 		float resultPosX = startX;
 
-		float minPosX = startX;
-		float maxPosX = minPosX + 5;
+		float maxPosX = startX;
+		float minPosX = maxPosX - 5;
 		
 		for (int index = obstacleArray.Count -1 ; index >=0; index--)
 		{

@@ -263,9 +263,9 @@ public class MyGameManager : MonoBehaviour {
             }
             
             p.showAnimWithDesPos(posDeltaTmp, dura);
-            // The wait uses scaled time, so the object stays while paused. It is destroyed 1 s
-            // after creation no matter what dura is.
-            StartCoroutine (destroyWithDelay(1.0f, UIObjTmp));
+            // The wait uses scaled time, so the object stays while paused. It is destroyed once
+            // its dura-long animation is over.
+            StartCoroutine (destroyWithDelay(dura, UIObjTmp));
         }
     }
 
@@ -1193,9 +1193,9 @@ public class MyGameManager : MonoBehaviour {
 
     IEnumerator stopSlowEffect(float delay) {
         yield return new WaitForSecondsRealtime(delay);
-        // Time scale is left alone once the round is finished, so the paused result screen stays
-        // paused.
-        if (curGameStatus != GameStatus.finished) {
+        // Time scale is left alone once the round is finished or the game is paused, so a paused
+        // screen stays paused.
+        if (curGameStatus != GameStatus.finished && Time.timeScale > 0) {
             Time.timeScale = 1.0f;
         }
     }

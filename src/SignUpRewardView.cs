@@ -54,7 +54,7 @@ public class SignUpRewardView : MonoBehaviour
             {
                 // This is the only gold subtype that swaps the icon. Other subtypes keep whatever
                 // sprite goldImg already has.
-                goldImg.overrideSprite = Resources.Load(basePath + "QD_Icon_XZ") as Sprite;
+                goldImg.overrideSprite = Resources.Load(basePath + "QD_Icon_XZ", typeof(Sprite)) as Sprite;
             }
 
         }

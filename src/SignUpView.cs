@@ -92,9 +92,7 @@ public class SignUpView : MonoBehaviour
 
 
     /// <summary>
-    /// In debug mode the claim window is one clock minute instead of one calendar day. Comparing
-    /// only the Day or Minute field means the same day number in a later month, such as the 5th and
-    /// then the 5th of the next month, counts as already claimed.
+    /// In debug mode the claim window is one clock minute instead of one calendar day.
     /// </summary>
     private bool checkIfCanGetReward()
     {
@@ -103,11 +101,11 @@ public class SignUpView : MonoBehaviour
         {
             // Example: last claim at 10:07 and current time 10:07 gives false, while 10:08 gives
             // true.
-            ifCanGet = (GameDataManager.Instance.mPlayerCustomData.lastSignUpRewardDateTime.Minute != GameDataManager.Instance.mNetWorkTime.curDateTime.Minute);
+            ifCanGet = (GameDataManager.Instance.mPlayerCustomData.lastSignUpRewardDateTime.Ticks / System.TimeSpan.TicksPerMinute != GameDataManager.Instance.mNetWorkTime.curDateTime.Ticks / System.TimeSpan.TicksPerMinute);
         }
         else
         {
-            ifCanGet = (GameDataManager.Instance.mPlayerCustomData.lastSignUpRewardDateTime.Day != GameDataManager.Instance.mNetWorkTime.curDateTime.Day);
+            ifCanGet = (GameDataManager.Instance.mPlayerCustomData.lastSignUpRewardDateTime.Date != GameDataManager.Instance.mNetWorkTime.curDateTime.Date);
         }
         return ifCanGet;
     }

@@ -212,7 +212,7 @@ public class MenuTests
     [Fact]
     public void GoldByAdPaysGoldByAdAmountAfterTheAd()
     {
-        GameWorld.Launch();
+        string prefs = GameWorld.Launch();
         GameWorld.Click("GetGoldBtn");
         Assert.Equal("+200", Play.Text("GoldByAdValueText"));
         string log = Play.Logged(() => Assert.True(GameWorld.Click("GoldByAdBtn")));
@@ -220,6 +220,9 @@ public class MenuTests
         Assert.Equal(200, GameWorld.Save.goldAmount);
         Assert.Equal("200", Play.Text("MainMenu/GoldInfo/GoldText"));
         Assert.True(Play.Enabled("GoldByAdBtn"));
+
+        GameWorld.Launch(prefs);
+        Assert.Equal(200, GameWorld.Save.goldAmount);
     }
 
     [Fact]
@@ -228,6 +231,7 @@ public class MenuTests
         string prefs = GameWorld.Launch();
         GameWorld.Click("SignUpBtn");
         Assert.Equal("200", Play.Text("SignUpView/Day1/Content/ValueText"));
+        Assert.Equal("QD_Icon_XZ", GameWorld.Get<Image>("SignUpView/Day5/Content/GoldImg").overrideSprite?.name);
         Assert.False(Play.Shown("SignUpView/Day1/CheckImg"));
         Assert.True(GameWorld.Click("GetRewardBtn"));
         Assert.Equal(200, GameWorld.Save.goldAmount);

@@ -25,6 +25,7 @@ public class RaceTests
         Assert.False(Play.Shown("HintText"));
         Assert.InRange(Seconds, 59.8f, 60f);
         Land();
+        Assert.InRange(Gm.mMapManager.getNearestPlatGroundPosXOnTheLeft(10f), 5f, 10f);
         MoveTo(100f);
         Assert.Equal("100m", Play.Text("Canvas/ScoreText"));
         var road = EngineHost.ActiveObjects().Where(go => go.name == "RoadSeg").Select(go => go.transform.position.x).ToList();
@@ -360,6 +361,17 @@ public class RaceTests
         Land();
         Assert.Equal("x2", Play.Text("BonusMsg"));
         Assert.Equal(gold += 6, Gold);
+        Me.mBikeMovement.mRigidBody.rotation = 120f;
+        GameWorld.Wait(2f);
+
+        TakeOff();
+        for (int a = 150; a <= 240; a += 30)
+        {
+            Me.mBikeMovement.mRigidBody.rotation = a;
+            EngineHost.RunFrame();
+        }
+        Land();
+        Assert.Equal(gold, Gold);
         Me.mBikeMovement.mRigidBody.rotation = 0f;
         GameWorld.Wait(2f);
 
@@ -402,6 +414,10 @@ public class RaceTests
         GameWorld.Wait(0.1f);
         Assert.Equal(gold + 3, Gold);
         Assert.Equal("x1", Play.Text("BonusMsg"));
+        Assert.True(GameWorld.Click("PauseBtn"));
+        GameWorld.Wait(1f);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(GameWorld.Click("PauseView/ContinueBtn"));
 
         GameWorld.Wait(0.5f);
         Contact(other.mBikeMovement.mLeftWheelRigidBody.gameObject, Road, "collide");
@@ -489,14 +505,16 @@ public class RaceTests
         Assert.Equal(t - 5f - (Time.time - start), Seconds, 1);
 
         MoveTo(600f);
-        MoveTo(Gm.mMapManager.checkPointArray[1].transform.position.x + 5f, 1f);
+        Assert.All(Gm.mMapManager.checkPointArray, c => Assert.True(c != null));
+        var next = Gm.mMapManager.checkPointArray[0];
+        MoveTo(next.transform.position.x + 5f, 1f);
         start = Time.time;
         t = Seconds;
         Contact(Me.mRoleCtrl.gameObject, Road, "collide");
         Assert.False(Me.mRoleCtrl.isOnBike);
         Respawn();
         Assert.Equal(t + 15f - (Time.time - start), Seconds, 1);
-        Assert.False(Gm.mMapManager.checkPointArray[1].isEnabled);
+        Assert.False(next.isEnabled);
     }
 
     [Fact]
@@ -524,6 +542,7 @@ public class RaceTests
         Contact(coin.gameObject, ShownWheel(true), "trigger");
         GameWorld.Wait(0.05f);
         Assert.True(coin != null);
+        GameWorld.Wait(2f);
         int gold = Gold;
         nitro = Nitro;
         Take(coin);

@@ -179,16 +179,15 @@ public class BikeMovement : MonoBehaviour
 
         float wheelRadius = mLeftWheelCtrl.wheelRadius;
 
-        float speedFac = 0.22f / wheelRadius;
+        float radiusSpeedFac = 0.22f / wheelRadius;
 
 
 
-        normalSpeedFac *= speedFac;
+        normalSpeedFac *= radiusSpeedFac;
         // Top motor speed scales with the bike's speed stat and inversely with wheel radius, so
         // bikes with different wheels reach the same ground speed. With speed 100 and a radius of
-        // 0.22, the factor is 1 and the cap is 12000; a radius of 0.44 halves it to 6000. The
-        // local speedFac here hides the field of the same name.
-        maxWheelSpeedNeg = (propData.speed / 100f) * WheelSpeedNegLimit * speedFac;
+        // 0.22, the factor is 1 and the cap is 12000; a radius of 0.44 halves it to 6000.
+        maxWheelSpeedNeg = (propData.speed / 100f) * WheelSpeedNegLimit * radiusSpeedFac;
         float tmpAccTime = 5f;
         // A better acc stat means less time to reach top speed: acc 0 gives 5 s and acc 100 gives
         // 2.5 s. wheelSpeedAcc is the per-second gain that reaches the cap in that time.
@@ -441,11 +440,11 @@ public class BikeMovement : MonoBehaviour
 			if(mMoveInputValue > 0 || isThrusting)
 			{
 
-                float tmpAccTime = wheelSpeedAcc;
+                float tmpWheelSpeedAcc = wheelSpeedAcc;
                 float tmpMaxWheelSpeedNeg = maxWheelSpeedNeg;
                 if(isThrusting)
                 {
-                    tmpAccTime *= 2;
+                    tmpWheelSpeedAcc *= 2;
                     tmpMaxWheelSpeedNeg *= 2;
                 }
 
@@ -454,7 +453,7 @@ public class BikeMovement : MonoBehaviour
                     if(curWheelSpeedNeg < tmpMaxWheelSpeedNeg)
     				{
 
-    					tmpMotorSpeed += (tmpAccTime) * Time.fixedDeltaTime;
+    					tmpMotorSpeed += (tmpWheelSpeedAcc) * Time.fixedDeltaTime;
     				}
 				
 			}
@@ -487,8 +486,8 @@ public class BikeMovement : MonoBehaviour
 						{
 							// In a slow zone the motor runs at 60% but never below 1000. The bike
 							// keeps creeping and cannot stall inside the zone.
-							float slowPercent = 0.6f;
-							tmpMotorSpeed *= slowPercent;
+							float slowedMotorFac = 0.6f;
+							tmpMotorSpeed *= slowedMotorFac;
 							if (tmpMotorSpeed < 1000)
 							{
 								tmpMotorSpeed = 1000;
@@ -497,13 +496,13 @@ public class BikeMovement : MonoBehaviour
 
 						// curWheelSpeedNeg is positive while the wheel's own angular velocity is
 						// negative, so the motor target is negated back to the joint's sign.
-						float tmpTorque = -tmpMotorSpeed;
+						float tmpJointMotorSpeed = -tmpMotorSpeed;
 						leftWheel.useMotor = true;
-						jmL.motorSpeed = tmpTorque;
+						jmL.motorSpeed = tmpJointMotorSpeed;
 						leftWheel.motor = jmL;
 
 						rightWheel.useMotor = true;
-						jmR.motorSpeed = tmpTorque;
+						jmR.motorSpeed = tmpJointMotorSpeed;
 						rightWheel.motor = jmR;
 
 						if(canUseBrake)

@@ -64,9 +64,9 @@ public class ChooseItemBtn : MonoBehaviour
         priceText.text = string.Format("{0:F0}", mRolePropData.price);
         itemId = mRolePropData.roleId;
 
-        var curBikeData = GameDataManager.Instance.mPlayerCustomData.getRoleData(itemId);
+        var curRoleData = GameDataManager.Instance.mPlayerCustomData.getRoleData(itemId);
 
-        if (curBikeData.isBought)
+        if (curRoleData.isBought)
         {
             priceText.transform.parent.gameObject.SetActive(false);
         }

@@ -42,9 +42,9 @@ public class LoopMoveSeg : MonoBehaviour
         {
             int randomIndex = Random.Range(0, roadSegPrefabArray.Length);
             GameObject tmpObj = GameObject.Instantiate(roadSegPrefabArray[randomIndex]);
-            var delta = tmpObj.transform.position;
-            delta.x = i * roadSegLength + roadStartX;
-            tmpObj.transform.position = delta;
+            var tmpPos = tmpObj.transform.position;
+            tmpPos.x = i * roadSegLength + roadStartX;
+            tmpObj.transform.position = tmpPos;
 
             tmpObj.transform.parent = gameObject.transform;
 
@@ -70,15 +70,15 @@ public class LoopMoveSeg : MonoBehaviour
         lastRefX = refTrans.position.x;
         // Parallax offset. A scale of 1 keeps segments fixed in the world. If the reference moves
         // 2 with a scale of 0.25, the segments move 1.5.
-        float delta2 = delta * (1 - moveRefSpeedScale);
+        float segDeltaX = delta * (1 - moveRefSpeedScale);
         
         for (int i = 0; i < maxRoadSegNum; i++)
         {
             GameObject tmpObj = roadSegArray[i];
 
-            var delta3 = tmpObj.transform.position;
-            delta3.x += delta2;
-            tmpObj.transform.position = delta3;
+            var tmpPos = tmpObj.transform.position;
+            tmpPos.x += segDeltaX;
+            tmpObj.transform.position = tmpPos;
         }
 
 
@@ -87,10 +87,10 @@ public class LoopMoveSeg : MonoBehaviour
         if (checkIfOneGameObjectIsOutOfView(firstObj))
         {
             // Placing it after the current last segment keeps the list ordered from left to right.
-            var delta3 = roadSegArray[maxRoadSegNum - 1].transform.position;
-            delta3.x += roadSegLength;
+            var tmpPos = roadSegArray[maxRoadSegNum - 1].transform.position;
+            tmpPos.x += roadSegLength;
 
-            firstObj.transform.position = delta3;
+            firstObj.transform.position = tmpPos;
 
             roadSegArray.RemoveAt(0);
 
@@ -103,9 +103,9 @@ public class LoopMoveSeg : MonoBehaviour
     private bool checkIfOneGameObjectIsOutOfView(GameObject tmpObj)
     {
         bool isOut = false;
-        var delta = tmpObj.transform.position;
+        var tmpPos = tmpObj.transform.position;
         // A segment counts as out once it is more than 60 units left of the reference.
-        if (refTrans.position.x - delta.x > 60)
+        if (refTrans.position.x - tmpPos.x > 60)
         {
             isOut = true;
         }

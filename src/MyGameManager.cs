@@ -239,8 +239,8 @@ public class MyGameManager : MonoBehaviour {
         if (prefabToShow) {
             GameObject UIObjTmp = (GameObject)Instantiate(prefabToShow, canvasRootRectTrans);
             if (isWorldPos) {
-                RectTransform uitemmm = UIObjTmp.GetComponent<RectTransform>();
-                World2UI(pos, canvasRootRectTrans, uitemmm);
+                RectTransform rectTransTmp = UIObjTmp.GetComponent<RectTransform>();
+                World2UI(pos, canvasRootRectTrans, rectTransTmp);
             }
             else {
                 UIObjTmp.transform.position = pos;
@@ -249,20 +249,20 @@ public class MyGameManager : MonoBehaviour {
             PickUpRewardView p = UIObjTmp.GetComponent<PickUpRewardView>();
             p.setIconAndText(type, msg);
            
-            Vector3 posDeltaTmp = Vector3.zero;
+            Vector3 desPosTmp = Vector3.zero;
             // Each reward type flies toward its HUD rig. Any other type keeps a target of
             // Vector3.zero.
             if (type == (int)RewardType.gold) {
-                posDeltaTmp = goldPickRig.position;
+                desPosTmp = goldPickRig.position;
             }
             else if (type == (int)RewardType.time) {
-                posDeltaTmp = timePickRig.position;
+                desPosTmp = timePickRig.position;
             }
             else if (type == (int)RewardType.power) {
-                posDeltaTmp = nitroPickRig.position;
+                desPosTmp = nitroPickRig.position;
             }
             
-            p.showAnimWithDesPos(posDeltaTmp, dura);
+            p.showAnimWithDesPos(desPosTmp, dura);
             // The wait uses scaled time, so the object stays while paused. It is destroyed once
             // its dura-long animation is over.
             StartCoroutine (destroyWithDelay(dura, UIObjTmp));
@@ -274,8 +274,8 @@ public class MyGameManager : MonoBehaviour {
         if (prefabToShow) {
             GameObject UIObjTmp = (GameObject)Instantiate(prefabToShow, propChangeInfoViewRoot);
             UIObjTmp.GetComponent<PickUpRewardView>().setIconAndText(type, msg);
-            RectTransform uitemmm = UIObjTmp.GetComponent<RectTransform>();
-            World2UI(pos, canvasRootRectTrans, uitemmm);
+            RectTransform rectTransTmp = UIObjTmp.GetComponent<RectTransform>();
+            World2UI(pos, canvasRootRectTrans, rectTransTmp);
             StartCoroutine (destroyWithDelay(1.0f, UIObjTmp));  
         }   
     }
@@ -752,14 +752,14 @@ public class MyGameManager : MonoBehaviour {
 
     // 随机生成 NPC
     public void spawnOnePlayerAtRandom() {
-        int bikeTmpId;
+        int startTrackTmp;
         // With a 50/50 chance, the NPC appears 15 ahead of the main role or 10 behind, snapped to
         // the nearest platform ground.
         float offsetPosXTmp = 15;
 
         // A random 1..4 is passed as Setup's first argument, the same position SpawnAllPlayers
         // fills with i + 1.
-        bikeTmpId = Random.Range(1,5);
+        startTrackTmp = Random.Range(1,5);
         if (Random.Range(0, 2) == 0) {
             offsetPosXTmp = -10f;
         }
@@ -782,9 +782,9 @@ public class MyGameManager : MonoBehaviour {
         controller.mMyGameManager = this;
         mPlayerCtrlsArray.Add(controller);
 
-        string temId = getNpcBikeId();
+        string temBikeId = getNpcBikeId();
         string temRoleId = getNpcRoleId();
-        controller.Setup(bikeTmpId, temRoleId, temId, true);
+        controller.Setup(startTrackTmp, temRoleId, temBikeId, true);
     }
 
     void updateFlyOverObstacleBonus () {					// 通过与 Mapmanager 中 obstacles（障碍物）距离的判断，来处理奖励动画

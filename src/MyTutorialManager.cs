@@ -194,12 +194,12 @@ public class MyTutorialManager : MonoBehaviour {
     }
 
     private void showTurnUpAndDownHintImg(bool isTurnUp) {
-        var tmpValue = 2f;
+        var tmpDisX = 2f;
         var tmpDisUp = 0.7f;
-        var posDown = new Vector3(tmpValue, tmpDisUp, 0);
+        var posDown = new Vector3(tmpDisX, tmpDisUp, 0);
         // posDown and posUp mirror each other on x (+2 and -2) at the same 0.7 height. They are
         // handed to setUIPosWithMainRolePos.
-        var posUp = new Vector3(-tmpValue, tmpDisUp);
+        var posUp = new Vector3(-tmpDisX, tmpDisUp);
         if (isTurnUp) {
             // Negating y mirrors both images vertically for turnUp. It toggles the current sign
             // and is not undone on hide.

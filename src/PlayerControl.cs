@@ -80,17 +80,17 @@ public class PlayerControl : MonoBehaviour
         GameObject rolePrefab = Resources.Load<GameObject>("prefabs/roles/" + rolePrefabName);
         if (rolePrefab)
         {
-            GameObject rolePrefab2 = GameObject.Instantiate(rolePrefab);
-            rolePrefab2.transform.parent = gameObject.transform;
-            rolePrefab2.transform.localPosition = Vector3.zero;
+            GameObject tmpRoleObj = GameObject.Instantiate(rolePrefab);
+            tmpRoleObj.transform.parent = gameObject.transform;
+            tmpRoleObj.transform.localPosition = Vector3.zero;
         }
 
         GameObject bikePrefab = Resources.Load<GameObject>("prefabs/bikes/" + bikePrefabName);
         if (bikePrefab)
         {
-            GameObject bikePrefab2 = GameObject.Instantiate(bikePrefab);
-            bikePrefab2.transform.parent = gameObject.transform;
-            bikePrefab2.transform.localPosition = Vector3.zero;
+            GameObject tmpBikeObj = GameObject.Instantiate(bikePrefab);
+            tmpBikeObj.transform.parent = gameObject.transform;
+            tmpBikeObj.transform.localPosition = Vector3.zero;
         }
 
 
@@ -194,7 +194,7 @@ public class PlayerControl : MonoBehaviour
 
 
         // Dead zone: vertical input within ±0.001 counts as none.
-        float tmpValue = 0.001f;
+        float tmpDeadZone = 0.001f;
 
 
         //-----按照输入指令切换赛道
@@ -202,11 +202,11 @@ public class PlayerControl : MonoBehaviour
         {
             // Negative input moves down a track, positive up; the flag only becomes true if the
             // move succeeded.
-            if (raceLayerInput < -tmpValue)
+            if (raceLayerInput < -tmpDeadZone)
             {
                 isChangingTrack = changeTrackIfPossible(false);
             }
-            else if (raceLayerInput > tmpValue)
+            else if (raceLayerInput > tmpDeadZone)
             {
                 isChangingTrack = changeTrackIfPossible(true);
             }
@@ -219,7 +219,7 @@ public class PlayerControl : MonoBehaviour
         {
             if (isMainRole)
             {
-                if (Mathf.Abs(raceLayerInput) < tmpValue)
+                if (Mathf.Abs(raceLayerInput) < tmpDeadZone)
                 {
                     isChangingTrack = false;
                     stopChangeTrack();
@@ -438,8 +438,8 @@ public class PlayerControl : MonoBehaviour
     /// </summary>
     public void setPlayerPosAndSpeed(Vector2 tmpPos, Vector2 tmpSpeed)
     {
-        Vector2 tmpDeltaPos = mBikeMovement.mRigidBody.position;
-        Vector2 tmpMove = tmpPos - tmpDeltaPos;
+        Vector2 tmpCurPos = mBikeMovement.mRigidBody.position;
+        Vector2 tmpMove = tmpPos - tmpCurPos;
         setRigidBodyDeltaPosAndSpeed(mBikeMovement.mRigidBody, tmpMove, tmpSpeed);
         setRigidBodyDeltaPosAndSpeed(mBikeMovement.mLeftWheelRigidBody, tmpMove, tmpSpeed);
         setRigidBodyDeltaPosAndSpeed(mBikeMovement.mRightWheelRigidBody, tmpMove, tmpSpeed);

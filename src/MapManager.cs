@@ -136,9 +136,9 @@ public class MapManager : MonoBehaviour
 	public bool checkIfPosXOfOneGameObjectIsOutOfView(GameObject tmpObj)
 	{
 		bool result = false;
-		Vector3 posOfRoadSeg  = tmpObj.transform.position;
+		Vector3 tmpObjPos  = tmpObj.transform.position;
 		// Only distance behind the player counts, so objects ahead are never removed.
-		if (mainRoleTrans.position.x - posOfRoadSeg.x>60f)
+		if (mainRoleTrans.position.x - tmpObjPos.x>60f)
 		{
 			result = true;
 		}
@@ -148,7 +148,7 @@ public class MapManager : MonoBehaviour
 	public bool checkIfPosOfOneGameObjectIsOutOfView(GameObject tmpObj , float maxDist = -1f)
 	{
 		bool result = false;
-		Vector3 posOfRoadSeg  = mainRoleTrans.position - tmpObj.transform.position;
+		Vector3 tmpOffset  = mainRoleTrans.position - tmpObj.transform.position;
 		// Any maxDist of zero or below falls back to 60. This uses full 2D distance, not just x.
 		float tmpMaxDist = 60f;
 		if (maxDist>0f)
@@ -156,7 +156,7 @@ public class MapManager : MonoBehaviour
 			tmpMaxDist = maxDist;
 		}
 		
-		if (posOfRoadSeg.magnitude>tmpMaxDist)
+		if (tmpOffset.magnitude>tmpMaxDist)
 		{
 			result = true;
 		}
@@ -600,7 +600,7 @@ public class MapManager : MonoBehaviour
 	{
 		float prob = 0.8f;
 		bool result = false;
-		int forbidTrack = 2;
+		int minSegNum = 2;
 		int maxHeight = 3;
 		// Starts within the first 30% of the gap.
 		float startX = minX + (maxX-minX) * UnityEngine.Random.Range(0, 0.3f);
@@ -629,13 +629,13 @@ public class MapManager : MonoBehaviour
                 
                 
 					int maxSegNum = (int)((maxX - startX) / tmpSegLength);
-					if (maxSegNum<forbidTrack)
+					if (maxSegNum<minSegNum)
 					{
 						return false;
 					}
 					// Upper bound is exclusive, so with maxHeight 3 this is always 2, and Range(2,
 					// 2) also returns 2.
-					int tmpNum = UnityEngine.Random.Range(forbidTrack, Mathf.Min(maxSegNum, maxHeight));
+					int tmpNum = UnityEngine.Random.Range(minSegNum, Mathf.Min(maxSegNum, maxHeight));
 					tmpCom.Setup( tmpNum, tmpTrack);
                 
 					addOneGroundItem(startX, tmpTrack, newGameObject);
@@ -652,7 +652,7 @@ public class MapManager : MonoBehaviour
 	{
 		float prob = 0.8f;
 		bool result = false;
-		int forbidTrack = 5;
+		int minSegNum = 5;
 		float startX = minX + (maxX-minX) * UnityEngine.Random.Range(0, 0.3f);
 
 		int sandTrackMinCount = 2;
@@ -664,7 +664,7 @@ public class MapManager : MonoBehaviour
 				int itemCount = sandTrackMinCount;
 				if(curMainRolePosX>200)
 				{
-					itemCount = UnityEngine.Random.Range(2, 5);
+					itemCount = UnityEngine.Random.Range(sandTrackMinCount, 5);
 				}
 				List<int> trackArray = getRandomTrackArray(itemCount);
 				for (int ct = 0; ct < itemCount; ct++)
@@ -678,13 +678,13 @@ public class MapManager : MonoBehaviour
                 
                 
 					int maxSegNum = (int)((maxX - startX) / tmpSegLength);
-					if (maxSegNum<forbidTrack)
+					if (maxSegNum<minSegNum)
 					{
 						return false;
 					}
 					int maxHeight = 16;
 					// Gives 5..15 segments, and needs room for at least 5.
-					int tmpNum = UnityEngine.Random.Range(5, Mathf.Min(maxSegNum, maxHeight));
+					int tmpNum = UnityEngine.Random.Range(minSegNum, Mathf.Min(maxSegNum, maxHeight));
 					tmpCom.Setup( tmpNum, tmpTrack);
                 
 					addOneGroundItem(startX, tmpTrack, newGameObject);
@@ -707,7 +707,7 @@ public class MapManager : MonoBehaviour
 		Obstacle result = null;
 		for (int index = 0; index < obstacleArray.Count; index++)
 		{
-			Obstacle tmpObstacle = (Obstacle)obstacleArray[index];;
+			Obstacle tmpObstacle = (Obstacle)obstacleArray[index];
 			if (tmpObstacle.startX>=startX)
 			{
 				result = tmpObstacle;

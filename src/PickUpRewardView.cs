@@ -25,10 +25,10 @@ public class PickUpRewardView : MonoBehaviour
     /// text.
     /// </summary>
     public void setIconAndText(int type,string textMsg){
-        if(type == 1) {
+        if(type == (int)RewardType.time) {
             iconImg.overrideSprite = Resources.Load<Sprite>("pic/UI/GameScene/KS_Icon_SZ");
         }
-        else if(type == 2) {
+        else if(type == (int)RewardType.power) {
             iconImg.overrideSprite = Resources.Load<Sprite>("pic/UI/GameScene/KS_Icon_QY");
         }
         mText.text = textMsg;
@@ -44,14 +44,14 @@ public class PickUpRewardView : MonoBehaviour
     }
     
     public void showAnimWithDesPos(Vector3 desPos,float dura = 2f){
-        var tmp1 = transform.DOMove(desPos, dura);
+        var tmpMoveTweener = transform.DOMove(desPos, dura);
         // These tweens use unscaled time, so they still play while the game is paused or slowed.
-        tmp1.SetUpdate(true);
-        var tmp2 = iconImg.DOFade(0f, dura);
-        tmp2.SetUpdate(true);
+        tmpMoveTweener.SetUpdate(true);
+        var tmpFadeTweener = iconImg.DOFade(0f, dura);
+        tmpFadeTweener.SetUpdate(true);
         Color curColor = mText.color;
-        var tmp3 = DOTween.To(()=> mText.color, x=> mText.color = x, new Color(curColor.r,curColor.g,curColor.b,curColor.a){a=0f}, dura);
-        tmp3.SetUpdate(true);
+        var tmpColorTweener = DOTween.To(()=> mText.color, x=> mText.color = x, new Color(curColor.r,curColor.g,curColor.b,curColor.a){a=0f}, dura);
+        tmpColorTweener.SetUpdate(true);
     }
     
 }

@@ -184,8 +184,6 @@ public class MainMenu : MonoBehaviour
     /// </summary>
     private void updateCurRoleAndBikeImg()
     {
-        var isOn = GameDataManager.Instance.getSoundStatus();
-        
         var tmpBikeId = GameDataManager.Instance.mPlayerCustomData.curUsingBikeId;
         var tmpRoleId = GameDataManager.Instance.mPlayerCustomData.curUsingRoleId;
         

@@ -101,8 +101,7 @@ public class MyInputManager : MonoBehaviour {
             if (Input.GetAxisRaw("Jump") > 0) {
                 GameDataManager.Instance.mMyGameManager.onUseNitroBtnClicked();
             }
-            float tmpValue = Input.GetAxisRaw("Fire1");
-            this.horizInput2 = tmpValue;
+            this.horizInput2 = Input.GetAxisRaw("Fire1");
         }
     }
 

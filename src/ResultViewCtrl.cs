@@ -100,7 +100,6 @@ public class ResultViewCtrl : MonoBehaviour
 
     private void updateCurRoleAndBikeImg()
     {
-        bool isOn = GameDataManager.Instance.getSoundStatus();
         string curBikeId = GameDataManager.Instance.mPlayerCustomData.curUsingBikeId;
         string curRoleId = GameDataManager.Instance.mPlayerCustomData.curUsingRoleId;
 

@@ -237,7 +237,7 @@ public class MyGameManager : MonoBehaviour {
     public void showGetRewardInfo(int type, string msg, Vector3 pos, bool isWorldPos = true, float dura = 2f) {         // 捡道具获得的奖励显示
         GameObject prefabToShow = Resources.Load<GameObject>("prefabs/UI/PickUpRewardView");
         if (prefabToShow) {
-            GameObject UIObjTmp = (GameObject)Instantiate(prefabToShow, canvasRootRectTrans);
+            GameObject UIObjTmp = Instantiate(prefabToShow, canvasRootRectTrans);
             if (isWorldPos) {
                 RectTransform rectTransTmp = UIObjTmp.GetComponent<RectTransform>();
                 World2UI(pos, canvasRootRectTrans, rectTransTmp);
@@ -272,7 +272,7 @@ public class MyGameManager : MonoBehaviour {
     public void showPropChangeInfoView(int type, string msg, Vector3 pos) {
         GameObject prefabToShow = Resources.Load<GameObject>("prefabs/UI/PropChangeInfoView");
         if (prefabToShow) {
-            GameObject UIObjTmp = (GameObject)Instantiate(prefabToShow, propChangeInfoViewRoot);
+            GameObject UIObjTmp = Instantiate(prefabToShow, propChangeInfoViewRoot);
             UIObjTmp.GetComponent<PickUpRewardView>().setIconAndText(type, msg);
             RectTransform rectTransTmp = UIObjTmp.GetComponent<RectTransform>();
             World2UI(pos, canvasRootRectTrans, rectTransTmp);
@@ -394,7 +394,7 @@ public class MyGameManager : MonoBehaviour {
         // Index 0 is always the main role, using the player's chosen bike and role. The rest are
         // NPCs.
         for (int i = 0; i < playerNum; i++) {
-            GameObject playerObj = (GameObject)Instantiate (m_PlayerPrefab);
+            GameObject playerObj = Instantiate (m_PlayerPrefab);
             playerObj.transform.parent = mMapManager.transform;
             
             PlayerControl controller = playerObj.GetComponent<PlayerControl>();
@@ -772,7 +772,7 @@ public class MyGameManager : MonoBehaviour {
             tmmpCurEnemyX = mMapManager.getNearestPlatGroundPosXOnTheLeft(mainRoleTrans.position.x + offsetPosXTmp);
         }
 
-        GameObject playerObjTmp = (GameObject)Instantiate (m_PlayerPrefab);
+        GameObject playerObjTmp = Instantiate (m_PlayerPrefab);
         playerObjTmp.transform.parent = mMapManager.transform;
         Vector3 posObjTmp = playerObjTmp.transform.position;
         posObjTmp.x = tmmpCurEnemyX;
@@ -1128,7 +1128,7 @@ public class MyGameManager : MonoBehaviour {
             // Slot positions go 84 apart from y = 118: slot 0 at 118, slot 1 at 34, slot 2 at -50,
             // slot 3 at -134.
             pos.y -= 84 * posSlot;
-            GameObject tmpObj = (GameObject)Instantiate(bonusInfoViewPrefab, bonusInfoViewRoot.transform);
+            GameObject tmpObj = Instantiate(bonusInfoViewPrefab, bonusInfoViewRoot.transform);
             tmpObj.transform.localPosition = pos;
             tmpView = tmpObj.GetComponent<BonusInfoView>();
             tmpView.slotIndex = posSlot;
@@ -1164,7 +1164,7 @@ public class MyGameManager : MonoBehaviour {
 
             bonusInfoViewsPosSlotArray[posSlot] = false;
             pos.y -= 84 * posSlot;
-            GameObject tmpObj = (GameObject)Instantiate(bonusInfoViewPrefab, bonusInfoViewRoot.transform);
+            GameObject tmpObj = Instantiate(bonusInfoViewPrefab, bonusInfoViewRoot.transform);
             tmpObj.transform.localPosition = pos;
             tmpView = tmpObj.GetComponent<BonusInfoView>();
             tmpView.slotIndex = posSlot; 
